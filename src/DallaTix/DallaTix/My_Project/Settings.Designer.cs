@@ -1,0 +1,22 @@
+#region Automatisch erstellter Code
+
+namespace DallaTix.My
+{
+	[global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.5.0.0")]
+	[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+	internal sealed class MySettings : global::System.Configuration.ApplicationSettingsBase
+	{
+
+		private static MySettings defaultInstance = (MySettings)global::System.Configuration.ApplicationSettingsBase.Synchronized(new MySettings());
+
+		#region Mein Einstellungen-Automatisierungsmodul
+		public static MySettings Default {
+			get {
+				return defaultInstance;
+			}
+		}
+		#endregion
+	}
+}
+#endregion
