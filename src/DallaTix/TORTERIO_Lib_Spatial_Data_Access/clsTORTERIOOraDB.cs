@@ -90,7 +90,7 @@ namespace DallaTix
 
 				}
 			} catch (Exception ex) {
-				functionReturnValue = dt;
+				functionReturnValue = null;
 				return functionReturnValue;
 			}
 			functionReturnValue = dt;

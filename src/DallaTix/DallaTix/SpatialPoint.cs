@@ -1,0 +1,8 @@
+namespace DallaTix.Geo
+{
+	public class SpatialPoint
+	{
+		public double x;
+		public double y;
+	}
+}
