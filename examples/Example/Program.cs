@@ -20,7 +20,7 @@ namespace DallaTix.Example
 				pnts = new List<SpatialPoint> { P(0, 0), P(10, 0), P(10, 10), P(0, 10) },
 				ChildPnts = new List<List<SpatialPoint>> { new List<SpatialPoint> { P(2, 2), P(4, 2), P(4, 4) } }
 			};
-			var id = Convert.ToInt32(db.RunQuerySkalar("SELECT COUNT(*) FROM DARSTELLUNG")) + 1;
+			var id = Convert.ToInt32(db.RunQuerySkalar("SELECT NVL(MAX(ID), 0) FROM DARSTELLUNG")) + 1;
 			db.SaveGeom("INSERT INTO DARSTELLUNG (ID, NAME, GEOM) VALUES (:ID, :NAME, :GEOM)", new List<TORTERIOParameter> {
 				new TORTERIOParameter("ID", id),
 				new TORTERIOParameter("NAME", "Platz mit Brunnen"),

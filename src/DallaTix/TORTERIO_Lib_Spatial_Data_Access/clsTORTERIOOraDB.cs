@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using Oracle.DataAccess.Client;
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.Text.RegularExpressions;
 namespace DallaTix
 {
@@ -77,6 +78,8 @@ namespace DallaTix
 			try {
 
 				if (con != null) {
+					if (!(con.State == ConnectionState.Open))
+						con.Open();
 
 					using (var Cmd = new OracleCommand()) {
 						Cmd.Connection = con;
@@ -90,6 +93,7 @@ namespace DallaTix
 
 				}
 			} catch (Exception ex) {
+				Trace.WriteLine("Error in RunQuery: " + ex.Message);
 				functionReturnValue = null;
 				return functionReturnValue;
 			}
@@ -119,6 +123,7 @@ namespace DallaTix
 					}
 				}
 			} catch (Exception ex) {
+				Trace.WriteLine("Error in RunQuerySkalar: " + ex.Message);
 				functionReturnValue = null;
 				return functionReturnValue;
 			}
@@ -152,8 +157,10 @@ namespace DallaTix
 					}
 
 				} else {
+					functionReturnValue = false;
 				}
 			} catch (Exception ex) {
+				Trace.WriteLine("Error in RunNonQuery: " + ex.Message);
 				functionReturnValue = false;
 				return functionReturnValue;
 			}
