@@ -41,12 +41,11 @@ namespace DallaTix
 		public override bool init(bool showMsg = true)
 		{
 
-			var functionReturnValue = true;
 			if (con == null || !(con.State == ConnectionState.Open)) {
 				con = new OracleConnection("user id=" + Username + " ;password=" + Password + ";data source=" + TNSName);
 				con.Open();
 			}
-			return functionReturnValue;
+			return true;
 		}
 
 		public override void close()
@@ -72,7 +71,6 @@ namespace DallaTix
 		public override System.Data.DataTable RunQuery(string SQLStr)
 		{
 
-			System.Data.DataTable functionReturnValue;
 			DataTable dt = null;
 
 			try {
@@ -94,11 +92,9 @@ namespace DallaTix
 				}
 			} catch (Exception ex) {
 				Trace.WriteLine("Error in RunQuery: " + ex.Message);
-				functionReturnValue = null;
-				return functionReturnValue;
+				return null;
 			}
-			functionReturnValue = dt;
-			return functionReturnValue;
+			return dt;
 
 		}
 
@@ -124,8 +120,7 @@ namespace DallaTix
 				}
 			} catch (Exception ex) {
 				Trace.WriteLine("Error in RunQuerySkalar: " + ex.Message);
-				functionReturnValue = null;
-				return functionReturnValue;
+				return null;
 			}
 			return functionReturnValue;
 
@@ -161,8 +156,7 @@ namespace DallaTix
 				}
 			} catch (Exception ex) {
 				Trace.WriteLine("Error in RunNonQuery: " + ex.Message);
-				functionReturnValue = false;
-				return functionReturnValue;
+				return false;
 			}
 			return functionReturnValue;
 
