@@ -40,8 +40,7 @@ namespace DallaTix.Geo
 								}
 								wkg = wkg.Substring(0, wkg.Length - 1);
 								wkg = wkg + ")";
-								SqlGeometry wkgs = SqlGeometry.STGeomFromText(new SqlChars(wkg), 0);
-								g = wkgs;
+								g = SqlGeometry.STGeomFromText(new SqlChars(wkg), 0);
 							} else {
 								g = null;
 							}
@@ -77,10 +76,9 @@ namespace DallaTix.Geo
 								}
 								wkg = wkg.Substring(0, wkg.Length - 1);
 								wkg = wkg + "))";
-								var wkgs = SqlGeometry.STGeomFromText(new SqlChars(wkg), 0);
-								if (!wkgs.STIsValid())
+								g = SqlGeometry.STGeomFromText(new SqlChars(wkg), 0);
+								if (!g.STIsValid())
 									Debug.Print("");
-								g = wkgs;
 							} else {
 								g = null;
 							}
@@ -89,8 +87,7 @@ namespace DallaTix.Geo
 							string wkp = "POINT(";
 							wkp = (wkp + pnts[0].x.ToString().Replace(",", ".") + " " + pnts[0].y.ToString().Replace(",", "."));
 							wkp = wkp + ")";
-							var wkps = SqlGeometry.STGeomFromText(new SqlChars(wkp), 0);
-							g = wkps;
+							g = SqlGeometry.STGeomFromText(new SqlChars(wkp), 0);
 							break;
 						default:
 							break;
